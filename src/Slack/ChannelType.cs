@@ -1,0 +1,12 @@
+namespace Slack
+{
+    /// <summary>
+    /// Kinds of conversation a destination can be.
+    /// </summary>
+    public enum ChannelType
+    {
+        Channel,
+        PrivateChannel,
+        InstantMessage
+    }
+}
