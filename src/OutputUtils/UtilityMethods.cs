@@ -14,7 +14,7 @@ namespace OutputUtils
         /// <summary>
         /// Suppresses the writing of non-session cookies by the specified browser.
         /// </summary>
-        public static void SuppressCookiePersistence(Window window)
+        public static void SuppressCookiePersistence(this Window window)
         {
             // InternetSetOption takes a pointer to the value, so the int is copied into unmanaged
             // memory; the 4 below is that buffer's size in bytes.

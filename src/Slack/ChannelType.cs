@@ -5,7 +5,7 @@ namespace Slack
     /// </summary>
     public enum ChannelType
     {
-        Channel,
+        PublicChannel,
         PrivateChannel,
         InstantMessage
     }

@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using PluginCommon.Utils;
+using OutputUtils;
 using Slack.Utils;
 using System;
 using System.Collections.Generic;

@@ -6,9 +6,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PluginCommon.UI;
-using PluginCommon.Utils;
-using CommonManagedRes;
+using OutputCommon.UI;
+using OutputUtils;
+using PluginResources = Slack.Properties.Resources;
 using Slack.Dialogs;
 using TechSmith.ExtensibilityFramework;
 using TechSmith.ExtensibilityFramework.Plugins;
@@ -39,7 +39,7 @@ namespace Slack
             string xmlPath = Path.Combine(SettingsDirectory, XmlFileName);
             _prefsManager = new PreferencesManager<Preferences>(xmlPath);
 
-            var requestRetryer = new WebRequestRetryer(PluginContext, string.Format(PluginResources.ErrorConnectingToServerTitle, "Slack"));
+            var requestRetryer = new WebRequestRetryer(PluginContext, PluginResources.ErrorConnectingToSlackTitle);
             _solvofenApi = new SolvofenApi(PluginContext.GetProductName(), _signInContext, protocolContext, requestRetryer);
             _slackApi = new SlackApi(requestRetryer);
         }
@@ -81,7 +81,7 @@ namespace Slack
             return new OutputResultInfo()
             {
                 Result = OutputResult.Success,
-                Message = string.Format(CultureInfo.InvariantCulture, PluginResources.Slack_DoneMessage, prefs.SelectedChannel.Name),
+                Message = string.Format(CultureInfo.InvariantCulture, PluginResources.DoneMessage, prefs.SelectedChannel.Name),
                 OpenOutputDestinationAction = () =>
                 {
                     ProcessStartInfo startInfo = new(url) { UseShellExecute = true };
@@ -101,11 +101,11 @@ namespace Slack
 
             var signInDialog = new SolvofenSignInDialog(
                 _signInContext,
-                PluginResources.Slack_ShareWindowTitle,
-                PluginResources.SignInRequired,
-                PluginResources.Slack_SolvofenSignInBodyText,
-                PluginResources.ButtonTextSignInNoAccel,
-                PluginResources.CancelButtonTextNoAccel,
+                PluginResources.ShareWindowTitle,
+                PluginResources.SolvofenSignInHeaderText,
+                PluginResources.SolvofenSignInBodyText,
+                PluginResources.SignInButtonText,
+                PluginResources.CancelButtonText,
                 new Uri("pack://application:,,,/Slack;component/Resources/SlackLogo.png"));
 
             var windowInteropHelper = new WindowInteropHelper(signInDialog);
@@ -124,9 +124,9 @@ namespace Slack
         private bool ShowShareDialog()
         {
             using var viewModel = new ShareDialogViewModel(_solvofenApi, _slackApi, _prefsManager);
-            PluginDialogResult result = PluginDialog.ShowPluginDialog(new ShareDialogContent(viewModel), PluginContext.GetParentWindowHwnd());
-            // Only the Add result saves choices and continues; any other close stops the output.
-            if (result != PluginDialogResult.Add)
+            bool? result = CommonPluginDialog.ShowCommonPluginDialog(new ShareDialogContent(viewModel), PluginContext.GetParentWindowHwnd());
+            // Only Share (a true result) saves choices and continues; any other close stops the output.
+            if (result != true)
             {
                 return false;
             }
@@ -169,7 +169,7 @@ namespace Slack
                     break;
             }
 
-            return FailedResult(string.Format(CultureInfo.InvariantCulture, PluginResources.Slack_Error, error));
+            return FailedResult(string.Format(CultureInfo.InvariantCulture, PluginResources.Error, error));
         }
     }
 }

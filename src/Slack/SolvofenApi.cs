@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PluginCommon.Utils;
+using OutputUtils;
 using Routines.Utils;
 using Slack.Utils;
 using System;

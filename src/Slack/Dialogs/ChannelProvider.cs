@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using CommonManagedRes;
+using PluginResources = Slack.Properties.Resources;
 
 namespace Slack.Dialogs
 {
@@ -89,7 +89,7 @@ namespace Slack.Dialogs
 		private async Task<List<ChannelData>> GetChannelsAsync(Func<CancellationToken, Task<List<ChannelData>>> getChannelListFunction, CancellationToken cancelToken)
 		{
 			// Shows the placeholder while fetching, replacing whatever list was displayed.
-			SelectedChannel = new ChannelData { Name = PluginResources.Slack_RetrievingPlaceholder };
+			SelectedChannel = new ChannelData { Name = PluginResources.RetrievingPlaceholder };
 			DisplayedChannelList = new List<ChannelData>(1) { SelectedChannel };
 
 			List<ChannelData> channels;
@@ -125,7 +125,7 @@ namespace Slack.Dialogs
 
 		private bool _readyToShare;
 
-		private ChannelData _selectedChannel = new ChannelData { Name = PluginResources.Slack_RetrievingPlaceholder };
+		private ChannelData _selectedChannel = new ChannelData { Name = PluginResources.RetrievingPlaceholder };
 
 		private List<ChannelData> _channels;
 		private List<ChannelData> _directMessages;

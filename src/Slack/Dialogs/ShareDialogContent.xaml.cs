@@ -1,14 +1,14 @@
-using PluginCommon.UI;
+using OutputCommon.UI;
 using System;
 using System.ComponentModel;
 using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonManagedRes;
+using PluginResources = Slack.Properties.Resources;
 
 namespace Slack.Dialogs
 {
-	internal sealed partial class ShareDialogContent : PluginDialogContent
+	internal sealed partial class ShareDialogContent : CommonPluginDialogContent
 	{
 		public ShareDialogContent(ShareDialogViewModel model)
 		{
@@ -38,7 +38,7 @@ namespace Slack.Dialogs
 				if (workspaceMenuItem != null)
 				{
 					string workspaceName = workspaceMenuItem.Header?.ToString() ?? string.Empty;
-					AutomationProperties.SetName(workspaceMenuItem, $"{PluginResources.Slack_Workspace}: {workspaceName}");
+					AutomationProperties.SetName(workspaceMenuItem, $"{PluginResources.Workspace}: {workspaceName}");
 					workspaceMenuItem.IsSubmenuOpen = !workspaceMenuItem.IsSubmenuOpen;
 				}
 			}
@@ -48,11 +48,11 @@ namespace Slack.Dialogs
 		{
 			if (NoWorkspaceTextBlock.Visibility == System.Windows.Visibility.Visible)
 			{
-				AutomationProperties.SetName(NoWorkspaceTextBlock, PluginResources.Slack_NoWorkspaceMessage);
+				AutomationProperties.SetName(NoWorkspaceTextBlock, PluginResources.NoWorkspaceMessage);
 			}
 			else
 			{
-				AutomationProperties.SetName(NoWorkspaceTextBlock, PluginResources.Slack_WorkspaceMessage);
+				AutomationProperties.SetName(NoWorkspaceTextBlock, PluginResources.WorkspaceMessage);
 			}
 		}
 

@@ -1,6 +1,6 @@
-using PluginCommon.UI;
-using PluginCommon.Utils;
-using CommonManagedRes;
+using OutputCommon.UI;
+using OutputUtils;
+using PluginResources = Slack.Properties.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -17,7 +17,7 @@ namespace Slack.Dialogs
 	/// View model for the share dialog; owns the task runner and the workspace event subscription,
 	/// so callers must dispose it to stop pending work and unhook the event.
 	/// </summary>
-	sealed class ShareDialogViewModel : PluginDialogViewModel, IDisposable
+	sealed class ShareDialogViewModel : CommonPluginDialogViewModel, IDisposable
     {
         private readonly SolvofenApi _solvofenApi;
         private readonly SlackApi _slackApi;
@@ -30,9 +30,9 @@ namespace Slack.Dialogs
         /// </summary>
         private readonly Dictionary<LinkedWorkspace, ChannelProvider> _channelProviders = new Dictionary<LinkedWorkspace, ChannelProvider>();
 
-        public override Thickness ContentMargin { get; } = new Thickness(32d, 16d, 20d, 16d);
+        public Thickness ContentMargin { get; } = new Thickness(32d, 16d, 20d, 16d);
 
-        public override Thickness ButtonMargin { get; } = new Thickness(6d, 12d, 6d, 12d);
+        public Thickness ButtonMargin { get; } = new Thickness(6d, 12d, 6d, 12d);
 
         /// <summary>
         /// Starts with a placeholder entry so the selector shows something until
@@ -41,7 +41,7 @@ namespace Slack.Dialogs
         public ObservableCollection<LinkedWorkspace> LinkedWorkspaces { get; } = 
             new ObservableCollection<LinkedWorkspace>
             {
-                new LinkedWorkspace { Name = PluginResources.Slack_RetrievingPlaceholder }
+                new LinkedWorkspace { Name = PluginResources.RetrievingPlaceholder }
             };
 
         public ObservableCollection<WorkspaceMenuItemViewModel> WorkspaceMenuItems { get; } =
@@ -53,7 +53,7 @@ namespace Slack.Dialogs
         /// </summary>
         private LinkedWorkspace _selectedWorkspace = new LinkedWorkspace 
         {
-            Name = PluginResources.Slack_RetrievingPlaceholder
+            Name = PluginResources.RetrievingPlaceholder
         };
 
         public ShareDialogViewModel(SolvofenApi solvofenApi,
@@ -72,40 +72,36 @@ namespace Slack.Dialogs
             // later on the UI context.
             RefreshWorkspacesAsync();
 
-            WindowTitle = PluginResources.Slack_ShareWindowTitle;
-            Buttons.Add(new PluginButtonViewModel(
-                PluginResources.ButtonTextShareNoAccel,
-                isDefault: true,
-                command: new RelayCommand(async () =>
-                {
-                    // Resumes on the UI context so closing the dialog or showing a message box
-                    // happens on the dispatcher thread.
-                    if (await _slackApi.VerifyChannelExistsAsync(_selectedChannelProvider.SelectedChannel).ConfigureAwait(true))
-                    {
-                        RequestCloseDialog(PluginDialogResult.OK);
-                    }
-                    else
-                    {
-                        // failed to share -- refresh channel list and let user try again
-                        _selectedChannelProvider.Reset();
+            WindowTitle = PluginResources.ShareWindowTitle;
+            PrimaryButtonText = PluginResources.ShareButtonText;
+            SecondaryButtonText = PluginResources.CancelButtonText;
+        }
 
-                        // Reloads the list after the failed check so the vanished channel is no
-                        // longer offered before the user is told.
-                        await _taskRunner.RunTaskAsync(token =>
-                            _selectedChannelProvider.RefreshChannelsAsync(_destinationType,
-                                                                          _prefsManager.Preferences.SelectedChannel,
-                                                                          token))
-                            .ConfigureAwait(true);
+        protected override bool PrimaryButtonIsEnabled() => _selectedChannelProvider?.ReadyToShare ?? false;
 
-                        MessageBox.Show(PluginResources.Slack_ErrorChannelNotAvailable);
-                    }
-                },
-                () => _selectedChannelProvider?.ReadyToShare ?? false)));
+        protected override async void PrimaryButtonHandler()
+        {
+            // Resumes on the UI context so closing the dialog or showing a message box
+            // happens on the dispatcher thread.
+            if (await _slackApi.VerifyChannelExistsAsync(_selectedChannelProvider.SelectedChannel).ConfigureAwait(true))
+            {
+                RequestCloseDialog(true);
+            }
+            else
+            {
+                // failed to share -- refresh channel list and let user try again
+                _selectedChannelProvider.Reset();
 
-            Buttons.Add(new PluginButtonViewModel(
-                PluginResources.CancelButtonTextNoAccel,
-                isDefault: false,
-                command: new RelayCommand(() => RequestCloseDialog(PluginDialogResult.Cancel))));
+                // Reloads the list after the failed check so the vanished channel is no
+                // longer offered before the user is told.
+                await _taskRunner.RunTaskAsync(token =>
+                    _selectedChannelProvider.RefreshChannelsAsync(_destinationType,
+                                                                  _prefsManager.Preferences.SelectedChannel,
+                                                                  token))
+                    .ConfigureAwait(true);
+
+                MessageBox.Show(PluginResources.ErrorChannelNotAvailable);
+            }
         }
 
         public void Dispose()
@@ -114,7 +110,7 @@ namespace Slack.Dialogs
             _solvofenApi.NewWorkspaceLinked -= OnNewWorkspaceLinked;
         }
 
-        public override double ContentWidth => Double.NaN;
+        public double ContentWidth => Double.NaN;
 
         /// <summary>
         /// Rebuilds both collections from the server list and restores the previously saved
@@ -214,7 +210,7 @@ namespace Slack.Dialogs
             // separators.
             WorkspaceMenuItems.Add(null);
             WorkspaceMenuItems.Add(new WorkspaceMenuItemViewModel(
-                new LinkedWorkspace { Name = PluginResources.Slack_AddNewWorkspaceMenuText }, 
+                new LinkedWorkspace { Name = PluginResources.AddNewWorkspaceMenuText }, 
                 AddWorkspaceCommand));
         }
 
@@ -327,7 +323,7 @@ namespace Slack.Dialogs
 
                     if (!result)
                     {
-                        MessageBox.Show(PluginResources.Slack_FailedToUnlinkErrorText);
+                        MessageBox.Show(PluginResources.FailedToUnlinkErrorText);
                         return;
                     }
 

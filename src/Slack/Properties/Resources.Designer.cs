@@ -111,7 +111,7 @@ namespace Slack.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Error.
+        ///   Looks up a localized string similar to Error: {0}.
         /// </summary>
         public static string Error {
             get {
@@ -143,6 +143,15 @@ namespace Slack.Properties {
         public static string ErrorConnectingToSlackTitle {
             get {
                 return ResourceManager.GetString("ErrorConnectingToSlackTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The sign-in page could not be shown, because the web view failed to start..
+        /// </summary>
+        public static string ErrorWebView2InitializeFailed {
+            get {
+                return ResourceManager.GetString("ErrorWebView2InitializeFailed", resourceCulture);
             }
         }
         
@@ -257,7 +266,7 @@ namespace Slack.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Sign-In with Snagit for access to shared libraries like Stock Assets &amp; Templates.
+        ///   Looks up a localized string similar to Sign in to your account to share to Slack.
         /// </summary>
         public static string SolvofenSignInBodyText {
             get {
@@ -266,11 +275,29 @@ namespace Slack.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Not signed in to Obsadex Account.
+        ///   Looks up a localized string similar to Not signed in to your account.
         /// </summary>
         public static string SolvofenSignInHeaderText {
             get {
                 return ResourceManager.GetString("SolvofenSignInHeaderText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Workspace.
+        /// </summary>
+        public static string Workspace {
+            get {
+                return ResourceManager.GetString("Workspace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A workspace is linked.
+        /// </summary>
+        public static string WorkspaceMessage {
+            get {
+                return ResourceManager.GetString("WorkspaceMessage", resourceCulture);
             }
         }
     }
