@@ -101,9 +101,9 @@ namespace OutputCommon.UI
         /// </summary>
         public void GoToURL()
         {
-            // The URL goes straight to the shell, which opens it with whatever handler is
-            // registered for it. A malformed value throws here.
-            Process.Start(HyperlinkUrl);
+            // The URL goes to the shell, which opens it with whatever handler is registered for
+            // it. A malformed value throws here.
+            Process.Start(new ProcessStartInfo(HyperlinkUrl) { UseShellExecute = true });
         }
     }
 
