@@ -51,14 +51,8 @@ namespace TechSmith.ExtensibilityFramework.Plugins.Output
 	{
 		protected TechSmithOutput(TechSmithPlugin plugin, IAppContextProvider contextProvider, string moduleId)
 		{
-			Plugin = plugin;
-			ModuleId = moduleId;
 			PluginContext = contextProvider.GetContext<IPluginContext>();
 		}
-
-		public TechSmithPlugin Plugin { get; }
-
-		public string ModuleId { get; }
 
 		protected IPluginContext PluginContext { get; }
 

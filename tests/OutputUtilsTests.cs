@@ -8,9 +8,17 @@ using Xunit;
 
 namespace Slack.Tests
 {
-	public class OutputUtilsTests
+	public class OutputUtilsTests : System.IDisposable
 	{
 		private readonly string _path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "SlackSettings.xml");
+
+		public void Dispose()
+		{
+			if (File.Exists(_path))
+			{
+				Directory.Delete(Path.GetDirectoryName(_path), recursive: true);
+			}
+		}
 
 		[Fact]
 		public void PreferencesKeepTheChoicesButNotTheMessageOrTheToken()

@@ -10,8 +10,9 @@ using Xunit;
 
 namespace Slack.Tests
 {
-	public class SlackApiTests
+	public class SlackApiTests : System.IDisposable
 	{
+		private readonly string _path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 		private readonly FakeHttpClient _client = new FakeHttpClient();
 		private readonly SlackApi _api;
 
@@ -20,6 +21,8 @@ namespace Slack.Tests
 			_api = new SlackApi(new WebRequestRetryer(null, "title"), _client);
 			_api.AuthenticateRequests("workspace-token");
 		}
+
+		public void Dispose() => File.Delete(_path);
 
 		private static IEnumerable<string> Names(List<ChannelData> channels) => channels.Select(x => x.Name);
 
@@ -103,11 +106,10 @@ namespace Slack.Tests
 			public void ReportOutputProgress(int percentComplete, int stage) => Reported.Add(percentComplete);
 		}
 
-		private static FileMetadata WriteFile(string content)
+		private FileMetadata WriteFile(string content)
 		{
-			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-			File.WriteAllText(path, content);
-			return new FileMetadata { FilePath = path, FileSize = content.Length };
+			File.WriteAllText(_path, content);
+			return new FileMetadata { FilePath = _path, FileSize = content.Length };
 		}
 
 		[Fact]
