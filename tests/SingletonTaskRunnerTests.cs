@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -34,6 +35,23 @@ namespace Slack.Tests
 			await first;
 			Assert.Equal(7, result);
 			Assert.Equal(new[] { "first ended", "second started" }, log);
+		}
+
+		[Fact]
+		public async Task ARunStartsAfterThePreviousOneEndsByCancellation()
+		{
+			var runner = new SingletonTaskRunner();
+			var started = new TaskCompletionSource();
+
+			Task first = runner.RunTaskAsync(async token =>
+			{
+				started.SetResult();
+				await Task.Delay(Timeout.Infinite, token);
+			});
+			await started.Task;
+
+			Assert.Equal(7, await runner.RunTaskAsync(token => Task.FromResult(7)));
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => first);
 		}
 
 		[Fact]

@@ -31,9 +31,11 @@ namespace Slack.Utils
 			if (IsDisposed) return;
 
 			CreateNewToken();
-			_currentTask = task(_tokenSource.Token);
-			await _currentTask.ConfigureAwait(false);
-			_currentTask = null;
+			Task current = task(_tokenSource.Token);
+			_currentTask = current;
+			await current.ConfigureAwait(false);
+			// Cleared only if no newer run has taken the field meanwhile.
+			Interlocked.CompareExchange(ref _currentTask, null, current);
 		}
 
 		public async Task<T> RunTaskAsync<T>(Func<CancellationToken, Task<T>> task)
@@ -43,9 +45,10 @@ namespace Slack.Utils
 			if (IsDisposed) return default;
 
 			CreateNewToken();
-			_currentTask = task(_tokenSource.Token);
-			T result = await((Task<T>) _currentTask).ConfigureAwait(false);
-			_currentTask = null;
+			Task<T> current = task(_tokenSource.Token);
+			_currentTask = current;
+			T result = await current.ConfigureAwait(false);
+			Interlocked.CompareExchange(ref _currentTask, null, current);
 			return result;
 		}
 
@@ -54,9 +57,10 @@ namespace Slack.Utils
 			if (_currentTask == null) { return; }
 
 			// Waits for the old task to finish after cancelling; a task that ignores the token
-			// delays the next run.
+			// delays the next run, and one that ends by cancellation lets it start.
 			_tokenSource.Cancel();
-			await _currentTask.ConfigureAwait(false);
+			try { await _currentTask.ConfigureAwait(false); }
+			catch (OperationCanceledException) { }
 			_currentTask = null;
 		}
 
