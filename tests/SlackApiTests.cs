@@ -78,11 +78,14 @@ namespace Slack.Tests
 		[Fact]
 		public async Task UsersAreAskedForOnlyWhenThereIsAOneToOneMessage()
 		{
-			_client.Answer("""{"ok":true,"channels":[{"id":"G1","is_mpim":true,"purpose":{"value":"with @ann @bob"}}]}""");
+			_client.Answer("""
+				{"ok":true,"channels":[{"id":"G1","is_mpim":true,"purpose":{"value":"with @ann @bob"}},
+				{"id":"G2","is_mpim":true,"purpose":{"value":"Design review"}}]}
+				""");
 
 			var messages = await _api.GetDirectMessageListAsync(CancellationToken.None);
 
-			Assert.Equal(new[] { "ann, bob" }, Names(messages));
+			Assert.Equal(new[] { "ann, bob", "Design review" }, Names(messages));
 			Assert.Single(_client.Requests);
 		}
 

@@ -225,10 +225,11 @@ namespace Slack
                     if (isMPIM == true)
                     {
                         string mpimName = channel["purpose"]["value"].Value<string>();
+                        int firstMention = mpimName.IndexOf('@');
                         // Takes the text from the first '@', drops every '@' and turns spaces into
-                        // ", ": "Group with @ann @bob" gives "ann, bob". Throws if the purpose has
-                        // no '@'.
-                        channelData.Name = mpimName.Substring(mpimName.IndexOf('@')).Replace("@", string.Empty).Replace(" ", ", ");
+                        // ", ": "Group with @ann @bob" gives "ann, bob". A purpose with no '@' is
+                        // the name as it stands.
+                        channelData.Name = firstMention < 0 ? mpimName : mpimName.Substring(firstMention).Replace("@", string.Empty).Replace(" ", ", ");
                         channelData.Type = ChannelType.InstantMessage;
                         mpImList.Add(channelData);
                     }
