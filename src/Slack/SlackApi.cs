@@ -102,11 +102,13 @@ namespace Slack
                 using (var fileContent = new ChunkedStreamContent(stream, 5242880, listener))
                 {
                     // Send file to provided URL.
-                    HttpResponseMessage fileResponse = await _webRequestRetryer.DoRequestAsync(() => _client.PostAsync(uploadUrl, fileContent, cancelToken), cancelToken).ConfigureAwait(false);
-                    // A null response from the retryer counts as failure.
-                    if (!(fileResponse?.IsSuccessStatusCode == true) || cancelToken.IsCancellationRequested)
+                    using (HttpResponseMessage fileResponse = await _webRequestRetryer.DoRequestAsync(() => _client.PostAsync(uploadUrl, fileContent, cancelToken), cancelToken).ConfigureAwait(false))
                     {
-                        return false;
+                        // A null response from the retryer counts as failure.
+                        if (!(fileResponse?.IsSuccessStatusCode == true) || cancelToken.IsCancellationRequested)
+                        {
+                            return false;
+                        }
                     }
                 }
 
