@@ -95,9 +95,9 @@ namespace OutputCommon.UI
 
         private static CommonPluginDialog CreateCommonPluginDialog(CommonPluginDialogContent content, IntPtr ownerHwnd, bool showInTaskbar = false, WindowStartupLocation windowStartupLocation = WindowStartupLocation.CenterOwner)
         {
-            // The flag is true when there is no WPF main window. In that case the native handle
-            // ownerHwnd becomes the owner.
-            var isValidParentWindowHandle = (Application.Current.MainWindow == null);
+            // The flag is true when there is no WPF application or main window, as in a native
+            // host. In that case the native handle ownerHwnd becomes the owner.
+            var isValidParentWindowHandle = (Application.Current?.MainWindow == null);
 
             // Create the new window with the given content
             var newModal = new CommonPluginDialog(content)

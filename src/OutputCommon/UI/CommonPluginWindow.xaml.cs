@@ -19,9 +19,11 @@ namespace OutputCommon.UI
         {
             InitializeComponent();
 
-            // Unlike CommonPluginDialog, AdditionalResourceDictionaries are not merged here.
             CommonPluginWindowContent.Content = content;
             ViewModel = content.ViewModel;
+
+            // Add any/all resources that were added in the <see cref="CommonPluginWindowContent"/> to the resources hosted in the <see cref="CommonPluginWindow"/>
+            Resources.MergedDictionaries.AddRange(content.AdditionalResourceDictionaries);
 
             // Hook up any <see cref="CommonPluginWindow"/> specific things like window to foreground (as a result of capture run in the background)
             if (ViewModel is IRequestWindowOperation commonPluginWindowViewModel)
@@ -62,7 +64,7 @@ namespace OutputCommon.UI
         }
 
         /// <summary>
-        /// Shows the given <see cref="MessageBoxContent"/> in a themed modal <see cref="CommonPluginWindow"/> owned by the application's main window.
+        /// Shows the given <see cref="MessageBoxContent"/> in a themed modal <see cref="CommonPluginWindow"/> owned by the application's main window, if there is one.
         /// </summary>
         /// <param name="content">The <see cref="MessageBoxContent"/> to be displayed.</param>
         /// <returns><see cref="bool"/> Whether the modal is a success (True) or cancelled (False)</returns>
@@ -72,7 +74,7 @@ namespace OutputCommon.UI
             // Create the new window with the given content
             CommonPluginWindow newWindow = new CommonPluginWindow(content)
             {
-                Owner = Application.Current.MainWindow,
+                Owner = Application.Current?.MainWindow,
                 ShowInTaskbar = false,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };

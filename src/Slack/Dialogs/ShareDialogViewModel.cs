@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using WPFCommonViewModel.Command;
 using Slack.Utils;
 
@@ -23,6 +24,11 @@ namespace Slack.Dialogs
         private readonly SlackApi _slackApi;
         private readonly IPreferencesManager<Preferences> _prefsManager;
 		private readonly SingletonTaskRunner _taskRunner = new SingletonTaskRunner();
+        /// <summary>
+        /// The UI thread's dispatcher, taken when the dialog's view model is created; a native
+        /// host has no WPF Application to ask for it.
+        /// </summary>
+        private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
         /// <summary>
         /// One channel provider per linked workspace, keyed by the workspace instance;
         /// SetChannelProviderAsync looks up the selected workspace here, so both collections must
@@ -163,7 +169,7 @@ namespace Slack.Dialogs
         {
             // The event may be raised off the UI thread, and the bound collections and properties
             // must change on the dispatcher.
-            Application.Current.Dispatcher.Invoke(() =>
+            _dispatcher.Invoke(() =>
             {
                 // AddWorkspace returns the already listed instance when the Id exists, so
                 // relinking only reselects it.
@@ -353,12 +359,12 @@ namespace Slack.Dialogs
 	                {
 		                DestinationType = destinationType;
 
-		                // Refreshes the current provider's list for the new type; needs a selected
-		                // provider.
+		                // Refreshes the current provider's list for the new type; with no workspace
+		                // there is no provider, and the type is used once one is selected.
 		                await _taskRunner.RunTaskAsync(token =>
-			                _selectedChannelProvider.RefreshChannelsAsync(_destinationType,
+			                _selectedChannelProvider?.RefreshChannelsAsync(_destinationType,
 			                                                              _prefsManager.Preferences.SelectedChannel,
-			                                                              token))
+			                                                              token) ?? Task.CompletedTask)
 			                .ConfigureAwait(false);
 	                }
                 }));
