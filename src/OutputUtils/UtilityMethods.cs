@@ -21,8 +21,9 @@ namespace OutputUtils
             IntPtr optionPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(int)));
             Marshal.StructureToPtr(3, optionPtr, true);
 
-            IntPtr hwnd = new WindowInteropHelper(window).Handle;
-            NativeMethods.InternetSetOption(hwnd,
+            // The option applies to the whole process, so it takes no internet handle (null), not
+            // the window's handle.
+            NativeMethods.InternetSetOption(IntPtr.Zero,
                 81, // INTERNET_OPTION_SUPPRESS_BEHAVIOR
                 optionPtr, 4);
 

@@ -37,7 +37,7 @@ namespace OutputCommon.Converters
             // Return the appropriate icon
             return image switch
             {
-                MessageBoxImageEnum.None => Binding.DoNothing,
+                MessageBoxImageEnum.None => DependencyProperty.UnsetValue,
                 MessageBoxImageEnum.Error => SystemIcons.Error.ToBitmap().ConvertToImageSource(),
                 MessageBoxImageEnum.Warning => SystemIcons.Warning.ToBitmap().ConvertToImageSource(),
                 MessageBoxImageEnum.Question => SystemIcons.Question.ToBitmap().ConvertToImageSource(),
