@@ -83,7 +83,7 @@ namespace Slack
             string fileId;
             using (var uploadUrlForm = new FormUrlEncodedContent(parameters))
             {
-                SlackResponse response = await ExecutePostRequestAsync("https://slack.com/api/files.getUploadURLExternal", uploadUrlForm, cancelToken).ConfigureAwait(false);
+                SlackResponse response = await ExecutePostRequestAsync(Endpoints.GetUploadUrl, uploadUrlForm, cancelToken).ConfigureAwait(false);
                 if (!response.Success || cancelToken.IsCancellationRequested)
                 {
                     return false;
@@ -123,7 +123,7 @@ namespace Slack
                 completeUploadParameters.Add("initial_comment", message);
                 using (var completeUploadForm = new FormUrlEncodedContent(completeUploadParameters))
                 {
-                    SlackResponse completeUploadResponse = await ExecutePostRequestAsync("https://slack.com/api/files.completeUploadExternal", completeUploadForm, cancelToken).ConfigureAwait(false);
+                    SlackResponse completeUploadResponse = await ExecutePostRequestAsync(Endpoints.CompleteUpload, completeUploadForm, cancelToken).ConfigureAwait(false);
                     return completeUploadResponse.Success;
                 }
             }
@@ -267,7 +267,7 @@ namespace Slack
                 parameters.Add("cursor", cursor);
 
                 using var form = new FormUrlEncodedContent(parameters);
-                var response = await ExecutePostRequestAsync("https://slack.com/api/users.conversations", form, cancelToken).ConfigureAwait(false);
+                var response = await ExecutePostRequestAsync(Endpoints.Conversations, form, cancelToken).ConfigureAwait(false);
                 if (!response.Success)
                 {
                     return null;
@@ -304,7 +304,7 @@ namespace Slack
                 };
                 using (var form = new FormUrlEncodedContent(parameters))
                 {
-                    SlackResponse response = await ExecutePostRequestAsync("https://slack.com/api/users.list", form, cancelToken).ConfigureAwait(false);
+                    SlackResponse response = await ExecutePostRequestAsync(Endpoints.UserList, form, cancelToken).ConfigureAwait(false);
                     if (!response.Success)
                     {
                         return null;
@@ -334,7 +334,7 @@ namespace Slack
             using (var form = new FormUrlEncodedContent(parameters))
             {
                 using var cancelTokenSource = new CancellationTokenSource();
-                SlackResponse response = await ExecutePostRequestAsync("https://slack.com/api/conversations.info", form, cancelTokenSource.Token).ConfigureAwait(false);
+                SlackResponse response = await ExecutePostRequestAsync(Endpoints.ConversationsInfo, form, cancelTokenSource.Token).ConfigureAwait(false);
                 if (response.Success)
                 {
                     return IsValidChannel(response.Content["channel"]);

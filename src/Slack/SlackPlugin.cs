@@ -17,7 +17,7 @@ namespace Slack
         /// </summary>
         public override string Id => "{BFDBD8EA-0B06-4D4E-8A1B-86E4082D5166}";
 
-        public override string Name => "Slack";
+        public override string Name => Constants.PluginName;
 
         public override Icon PluginIcon
         {

@@ -60,7 +60,7 @@ namespace Slack
 			// The retryer calls this factory once per attempt, so each retry gets a fresh request.
 			Task<HttpResponseMessage> createRequest()
 			{
-				return _client.GetAsync("https://slackapp.example/account/link", token);
+				return _client.GetAsync(Endpoints.LinkedWorkspaces, token);
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace Slack
 
 			Task<HttpResponseMessage> createRequest()
 			{
-				return _client.PostAsync("https://slackapp.example/account/link", content, CancellationToken.None);
+				return _client.PostAsync(Endpoints.LinkedWorkspaces, content, CancellationToken.None);
 			}
 		}
 
