@@ -67,23 +67,21 @@ namespace OutputUtils
         /// <param name="filePath">file name for converting</param>
         public static string GetUploadFileName(string filePath)
         {
-            var FileNameWithoutExtension = Path.GetFileNameWithoutExtension(filePath);
+            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filePath);
             // GetTempPath ends with a backslash and GetDirectoryName does not, hence the appended
             // one; the comparison is exact and case-sensitive.
             var isTempPath = (Path.GetDirectoryName(filePath) + "\\") == Path.GetTempPath();
             // A GUID name or any file directly in the temp folder is renamed; the extension is
             // dropped either way.
-            if (Guid.TryParse(FileNameWithoutExtension, out _) || isTempPath)
+            if (Guid.TryParse(fileNameWithoutExtension, out _) || isTempPath)
             {
 
                 var solvofenFile = new FileInfo(filePath);
                 // The quoted separators stay fixed in every culture, giving names like
                 // 2024-01-31_14-05-09 with no colons.
-                string DateName = solvofenFile.CreationTime.ToString("yyyy'-'MM'-'dd'_'HH'-'mm'-'ss");
-
-                return DateName;
+                return solvofenFile.CreationTime.ToString("yyyy'-'MM'-'dd'_'HH'-'mm'-'ss");
             }
-            return FileNameWithoutExtension;
+            return fileNameWithoutExtension;
         }
     }
 }

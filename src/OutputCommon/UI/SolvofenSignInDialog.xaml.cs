@@ -14,7 +14,7 @@ namespace OutputCommon.UI
         private readonly ISignInContext<OAuthAuthenticationInfo> _signInContext;
 
         public SolvofenSignInDialog(
-            ISignInContext<OAuthAuthenticationInfo> singInContext,
+            ISignInContext<OAuthAuthenticationInfo> signInContext,
             string windowTitle,
             string headerText,
             string bodyText,
@@ -23,7 +23,7 @@ namespace OutputCommon.UI
             Uri logoUri)
         {
             // A null context fails before InitializeComponent, so no window resources are created.
-            _signInContext = singInContext ?? throw new ArgumentException("signInContext is null");
+            _signInContext = signInContext ?? throw new ArgumentException("signInContext is null");
 
             InitializeComponent();
 

@@ -63,6 +63,6 @@ namespace Slack.Dialogs
 			_visibilityPropertyDescriptor.RemoveValueChanged(NoWorkspaceTextBlock, OnNoWorkspaceTextBlockVisibilityChanged);
 		}
 
-		private readonly DependencyPropertyDescriptor _visibilityPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.TextBlock.VisibilityProperty, typeof(TextBlock));
+		private readonly DependencyPropertyDescriptor _visibilityPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(TextBlock.VisibilityProperty, typeof(TextBlock));
 	}
 }

@@ -49,7 +49,7 @@ namespace Slack.Windows
                 await Browser.EnsureCoreWebView2Async(environment);
                 // Maps the plugin folder to the "LocalFiles" host so pages can load files shipped
                 // beside the assembly.
-                Browser.CoreWebView2?.SetVirtualHostNameToFolderMapping("LocalFiles", pluginDirectory, Microsoft.Web.WebView2.Core.CoreWebView2HostResourceAccessKind.Allow);
+                Browser.CoreWebView2?.SetVirtualHostNameToFolderMapping("LocalFiles", pluginDirectory, CoreWebView2HostResourceAccessKind.Allow);
             }
             catch
             {
