@@ -35,7 +35,7 @@ namespace Slack.Utils
 			_currentTask = current;
 			await current.ConfigureAwait(false);
 			// Cleared only if no newer run has taken the field meanwhile.
-			Interlocked.CompareExchange(ref _currentTask, null, current);
+			_ = Interlocked.CompareExchange(ref _currentTask, null, current);
 		}
 
 		public async Task<T> RunTaskAsync<T>(Func<CancellationToken, Task<T>> task)
@@ -48,7 +48,7 @@ namespace Slack.Utils
 			Task<T> current = task(_tokenSource.Token);
 			_currentTask = current;
 			T result = await current.ConfigureAwait(false);
-			Interlocked.CompareExchange(ref _currentTask, null, current);
+			_ = Interlocked.CompareExchange(ref _currentTask, null, current);
 			return result;
 		}
 
